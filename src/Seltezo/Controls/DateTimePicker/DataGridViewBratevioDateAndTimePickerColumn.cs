@@ -205,11 +205,10 @@ namespace Seltezo.Controls.DateTimePicker
         public string NullValueDate
         {
             get { return _nullValueDate; }
-            // This setter does not call CellTemplateAndColumnUpdate. Cells receive the new text
-            // only when another property next triggers an update.
             set 
             { 
                 _nullValueDate = value;
+                CellTemplateAndColumnUpdate();
             }
         }
 
@@ -262,9 +261,11 @@ namespace Seltezo.Controls.DateTimePicker
         public string FormatSeparator
         {
             get { return _formatSeparator; }
-            // No update is triggered here either. The separator reaches Style.Format the next time
-            // SetFormat runs through another property's setter.
-            set { _formatSeparator = value; }
+            set
+            {
+                _formatSeparator = value;
+                CellTemplateAndColumnUpdate();
+            }
         }
         #endregion
 
