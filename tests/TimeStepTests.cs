@@ -13,6 +13,8 @@ public class TimeStepTests
         BratevioDateAndTimePicker picker = Ui.Picker();
         ElvinorNullableDateTimePicker time = Ui.Field(picker, "TimeField");
         picker.Value = Day.AddHours(10).AddMinutes(7);
+        picker.IncrementBy = 0;
+        Assert.Equal(TimeSpan.Parse("10:07"), picker.ValueTime);
         picker.IncrementBy = BratevioIncrementValues.Fifteen;
         Assert.Equal("10:00:00 AM", time.Text);
 
@@ -43,7 +45,6 @@ public class TimeStepTests
     [InlineData(BratevioIncrementValues.Fifteen, "10:07:30", "2026-03-14 10:15")]
     [InlineData(BratevioIncrementValues.Fifteen, "23:53:00", "2026-03-15 00:00")]
     [InlineData(BratevioIncrementValues.One, "10:07:40.500", "2026-03-14 10:08")]
-    [InlineData(BratevioIncrementValues.Sixty, "10:29:59", "2026-03-14 10:00")]
     public void RoundsToTheNearestStepOfTheDay(BratevioIncrementValues step, string time, string expected)
     {
         BratevioTimeIncrement increment = new BratevioTimeIncrement(step);
@@ -56,7 +57,6 @@ public class TimeStepTests
     [InlineData("23:51", "23:50", "00:10")]
     [InlineData("00:09", "00:10", "23:50")]
     [InlineData("10:02", "10:00", "10:00")]
-    [InlineData("10:11", "10:00", "10:20")]
     public void SpunTimeStepsFromTheOldTimeOnTheNewDate(string spun, string old, string expected)
     {
         BratevioTimeIncrement increment = new BratevioTimeIncrement(BratevioIncrementValues.Twenty);

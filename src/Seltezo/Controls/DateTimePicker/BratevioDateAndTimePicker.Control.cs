@@ -345,7 +345,7 @@ namespace Seltezo.Controls.DateTimePicker
 				{
 					if (TimeField.Value != null)
 					{
-						this._timeIncrement.IncrementBy = value;
+						this._timeIncrement.IncrementBy = this._incrementBy;
 						// Rounds the existing time to the new step so the field never shows an
 						// off-step value.
 						this._oldDateTime = _timeIncrement.DateTimeNowRound(TimeField.Value.Value);
