@@ -58,7 +58,7 @@ public class GridColumnTests
     [InlineData(true, true, DateTimePickerFormatExtended.ShortTime, "")]
     public void PatternLeavesOutHiddenFields(bool hideDate, bool hideTime, DateTimePickerFormatExtended formatTime, string expected)
     {
-        Ui.Show();
+        Ui.Begin();
         DataGridViewBratevioDateAndTimePickerColumn column = new DataGridViewBratevioDateAndTimePickerColumn();
         column.FormatDate = DateTimePickerFormatExtended.YearMonth;
         column.FormatTime = formatTime;

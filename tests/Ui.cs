@@ -13,20 +13,28 @@ using Xunit;
 
 /// <summary>
 /// Shows controls on a form in en-US, answers dialogs as a user would, and reaches the picker's
-/// fields. The first form shown passes the runtime licence notice, so tests begin behind the check.
+/// fields. Begin passes the runtime licence notice, so tests begin behind the check.
 /// </summary>
 static class Ui
 {
     static bool _behindLicenseCheck;
 
-    public static Form Show(params Control[] controls)
+    /// <summary>
+    /// Sets en-US on this thread and, the first time, passes the runtime licence notice.
+    /// </summary>
+    public static void Begin()
     {
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
         if (!_behindLicenseCheck)
         {
             _behindLicenseCheck = true;
             Dialogs(new List<string>(), notice => notice.Close(), () => new BratevioDateAndTimePicker().Dispose());
         }
-        Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+    }
+
+    public static Form Show(params Control[] controls)
+    {
+        Begin();
         Form form = new Form();
         form.Controls.AddRange(controls);
         form.Show();
@@ -36,8 +44,7 @@ static class Ui
 
     public static BratevioDateAndTimePicker Picker()
     {
-        Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
-        Show();
+        Begin();
         BratevioDateAndTimePicker picker = new BratevioDateAndTimePicker();
         Show(picker);
         return picker;

@@ -3,7 +3,6 @@ namespace Seltezo.Controls.DateTimePicker
     #region Using Directives
 
     using System;
-    using System.Globalization;
     using System.Windows.Forms;
 
     #endregion
@@ -23,7 +22,7 @@ namespace Seltezo.Controls.DateTimePicker
 
         public object EditingControlFormattedValue
         {
-            get { return this.Value.HasValue ? this.Value.Value.ToString(CultureInfo.CurrentCulture) : string.Empty; }
+            get { return this.Value.HasValue ? this.Value.Value.ToString() : string.Empty; }
             set
             {
                 // Text that does not read as a date, such as the cell's display pattern with a
