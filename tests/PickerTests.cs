@@ -103,6 +103,7 @@ public class PickerTests
         picker.HideDateField = true;
         Assert.False(date.Visible);
         Assert.Equal(0, time.Left);
+        Assert.Equal(10, picker.SizeBetweenFields);
         picker.HideDateField = false;
         Assert.True(date.Visible);
         Assert.Equal(160, time.Left);

@@ -131,8 +131,11 @@ namespace Seltezo.Controls.DateTimePicker
 			get
 			{
 				// Reads the gap back from the layout. With DateField at x 0 and width 200, and
-				// TimeField at 206, this gives 6.
-				this._sizeBetweenFields = this.TimeField.Location.X - this.DateField.Size.Width;
+				// TimeField at 206, this gives 6. A hidden date field leaves the stored gap.
+				if (!this._hideDateField)
+				{
+					this._sizeBetweenFields = this.TimeField.Location.X - this.DateField.Size.Width;
+				}
 				return this._sizeBetweenFields;
 			}
 			set
@@ -371,7 +374,7 @@ namespace Seltezo.Controls.DateTimePicker
 				DateField.Size = value;
 				// The time field moves only while both fields are shown. A hidden date field
 				// leaves the time field at the left edge.
-				if (TimeField.Visible && DateField.Visible)
+				if (!_hideTimeField && !_hideDateField)
 				{
 					TimeField.Location = new System.Drawing.Point(DateField.Right + _sizeBetweenFields, TimeField.Location.Y);
 				}
@@ -451,7 +454,7 @@ namespace Seltezo.Controls.DateTimePicker
 			{
 				if (value == true)
 				{					
-					if (TimeField.Visible)
+					if (!_hideTimeField)
 					{
 						// The time field takes over the date field's position so no blank gap is
 						// left.
