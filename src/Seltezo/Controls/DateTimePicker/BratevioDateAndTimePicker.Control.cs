@@ -125,7 +125,7 @@ namespace Seltezo.Controls.DateTimePicker
 			remove { this.ValueChangedEventHandler -= value; }
 		}
 			
-		[DefaultValue((Int32) 6), Category("Custom"), Description("Allows modification of the size between the DateField and the TimeField."), Browsable(true)]
+		[DefaultValue(6), Category("Custom"), Description("Allows modification of the size between the DateField and the TimeField."), Browsable(true)]
 		public int SizeBetweenFields
 		{
 			get
@@ -230,8 +230,8 @@ namespace Seltezo.Controls.DateTimePicker
 				{
 					// Each field assignment can raise its own ValueChanged, so one set may notify
 					// twice.
-					this.ValueTime = new System.TimeSpan?(value.Value.TimeOfDay);
-					this.ValueDate = new System.DateTime?(value.Value.Date);
+					this.ValueTime = value.Value.TimeOfDay;
+					this.ValueDate = value.Value.Date;
 				}
 				else
 				{
@@ -250,7 +250,7 @@ namespace Seltezo.Controls.DateTimePicker
 				{
 					if (TimeField.Value != null)
 					{
-						return new TimeSpan?(TimeField.Value.Value.TimeOfDay);
+						return TimeField.Value.Value.TimeOfDay;
 					}
 				}
 				return null;
@@ -286,7 +286,7 @@ namespace Seltezo.Controls.DateTimePicker
 				{
 					if (this.DateField.Value != null)
 					{
-						return new DateTime?(this.DateField.Value.Value.Date);
+						return this.DateField.Value.Value.Date;
 					}
 				}
 				return null;
@@ -295,7 +295,7 @@ namespace Seltezo.Controls.DateTimePicker
 			{
 				if (value != null)
 				{
-					this.DateField.Value = new DateTime?(value.Value.Date);
+					this.DateField.Value = value.Value.Date;
 				}
 				else
 				{
@@ -352,7 +352,7 @@ namespace Seltezo.Controls.DateTimePicker
 						// Rounds the existing time to the new step so the field never shows an
 						// off-step value.
 						this._oldDateTime = _timeIncrement.DateTimeNowRound(TimeField.Value.Value);
-						this.TimeField.Value = new System.DateTime?(_oldDateTime);
+						this.TimeField.Value = _oldDateTime;
 						
 					}
 				}
@@ -441,7 +441,7 @@ namespace Seltezo.Controls.DateTimePicker
 		// Allows the logic for hiding the DateField and TimeField.
 		private void HideNullableDateTimePicker(ElvinorNullableDateTimePicker ndtp, bool value)
 		{		
-			//if the value passed is true then the LNDTP hides itself
+			//if the value passed is true then the field hides itself
 			if (value == true)
 			{
 				ndtp.Hide();
@@ -518,7 +518,6 @@ namespace Seltezo.Controls.DateTimePicker
 			
 			if (this.TimeField.Value == null)
 			{
-				_timeIncrement.DateTimeNowRound(System.DateTime.Now);
 				TimeField.Value = _timeIncrement.DateTimeNowRound(System.DateTime.Now);
 				if (DateField.Value == null)
 				{
@@ -551,12 +550,12 @@ namespace Seltezo.Controls.DateTimePicker
 					_oldDateTime = _timeIncrement.DateTimeNowRound(d);
 					// Assigning TimeField.Value inside its own ValueChanged handler can re-enter
 					// this handler, so one edit may raise ValueChanged more than once.
-					this.TimeField.Value = new DateTime?(_oldDateTime);
+					this.TimeField.Value = _oldDateTime;
 				}
 				else
 				{
 					_timeIncrement.IncrementBy = this._incrementBy;
-					TimeField.Value = new DateTime?(_timeIncrement.IncrementTime(d, ref _oldDateTime));
+					TimeField.Value = _timeIncrement.IncrementTime(d, ref _oldDateTime);
 				}
 			}
 
@@ -578,7 +577,7 @@ namespace Seltezo.Controls.DateTimePicker
                 DisableValueChanged();
 				this.DateField.Value = null;
                 EnableValueChanged();
-				this.TimeField.Value = new DateTime?();
+				this.TimeField.Value = null;
 			}
 			
 				
@@ -663,7 +662,7 @@ namespace Seltezo.Controls.DateTimePicker
                 // Only the time is cleared silently. Clearing the date afterwards raises the one
                 // ValueChanged for the whole Delete.
                 this.DisableValueChanged();
-                this.TimeField.Value = new DateTime?();
+                this.TimeField.Value = null;
                 EnableValueChanged();
                 this.DateField.Value = null;
             }
