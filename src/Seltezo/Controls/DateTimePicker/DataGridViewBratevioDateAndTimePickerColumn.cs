@@ -321,8 +321,8 @@ namespace Seltezo.Controls.DateTimePicker
                 templateCell.CustomFormatDate = this.CustomFormatDate;
                 templateCell.CustomFormatTime = this.CustomFormatTime;
                 // The cell's display format is the combined date, separator and time pattern built
-                // by SetFormat.
-                templateCell.Style.Format = this.SetFormat();
+                // by BuildFormat.
+                templateCell.Style.Format = this.BuildFormat();
             }
             // DataGridView stays null until the column is added to a grid. Until then only the
             // template is updated.
@@ -348,7 +348,7 @@ namespace Seltezo.Controls.DateTimePicker
                     dateCell.ValueField = this.Value;
                     dateCell.CustomFormatDate = this.CustomFormatDate;
                     dateCell.CustomFormatTime = this.CustomFormatTime;
-                    dateCell.Style.Format = this.SetFormat();
+                    dateCell.Style.Format = this.BuildFormat();
                 }
             }
         }
@@ -359,13 +359,12 @@ namespace Seltezo.Controls.DateTimePicker
         /// If the time is hidden the result keeps a trailing separator ("M/d/yyyy "). If the date
         /// is hidden it keeps a leading one.
         /// </summary>
-        private string SetFormat()
+        private string BuildFormat()
         {
-            string _dateFormat = string.Empty;
+            string format = string.Empty;
             // The culture is read each time this runs. A culture change reaches the cells only on
             // the next update.
-            System.Globalization.CultureInfo ci = System.Threading.Thread.CurrentThread.CurrentCulture;
-            System.Globalization.DateTimeFormatInfo dfi = ci.DateTimeFormat;
+            System.Globalization.DateTimeFormatInfo dfi = System.Threading.Thread.CurrentThread.CurrentCulture.DateTimeFormat;
 
             if (!this._hideDateField)
             {
@@ -374,83 +373,83 @@ namespace Seltezo.Controls.DateTimePicker
                 switch (this._formatDate)
                 {
                     case DateTimePickerFormatExtended.LongDate:
-                        _dateFormat = dfi.LongDatePattern;
+                        format = dfi.LongDatePattern;
                         break;
                     case DateTimePickerFormatExtended.ShortDate:
-                        _dateFormat = dfi.ShortDatePattern;
+                        format = dfi.ShortDatePattern;
                         break;
                     case DateTimePickerFormatExtended.LongTime:
-                        _dateFormat = dfi.LongTimePattern;
+                        format = dfi.LongTimePattern;
                         break;
                     case DateTimePickerFormatExtended.ShortTime:
-                        _dateFormat = dfi.ShortTimePattern;
+                        format = dfi.ShortTimePattern;
                         break;
                     case DateTimePickerFormatExtended.LongFullDateTime:
-                        _dateFormat = dfi.FullDateTimePattern;
+                        format = dfi.FullDateTimePattern;
                         break;
                     case DateTimePickerFormatExtended.MonthDay:
-                        _dateFormat = dfi.MonthDayPattern;
+                        format = dfi.MonthDayPattern;
                         break;
                     case DateTimePickerFormatExtended.RFC1123:
-                        _dateFormat = dfi.RFC1123Pattern;
+                        format = dfi.RFC1123Pattern;
                         break;
                     case DateTimePickerFormatExtended.SortableDateTime:
-                        _dateFormat = dfi.SortableDateTimePattern;
+                        format = dfi.SortableDateTimePattern;
                         break;
                     case DateTimePickerFormatExtended.UniversalDateTime:
-                        _dateFormat = dfi.UniversalSortableDateTimePattern;
+                        format = dfi.UniversalSortableDateTimePattern;
                         break;
                     case DateTimePickerFormatExtended.YearMonth:
-                        _dateFormat = dfi.YearMonthPattern;
+                        format = dfi.YearMonthPattern;
                         break;
                     case DateTimePickerFormatExtended.Custom:
                         // A null custom format adds nothing, because string concatenation treats
                         // null as empty.
-                        _dateFormat = this._customFormatDate;
+                        format = this._customFormatDate;
                         break;
                 }
             }
 
             // The separator is always appended, even when one side is hidden.
-            _dateFormat += _formatSeparator;
+            format += _formatSeparator;
 
             if (!this._hideTimeField)
             {
                 switch (this._formatTime)
                 {
                     case DateTimePickerFormatExtended.LongDate:
-                        _dateFormat += dfi.LongDatePattern;
+                        format += dfi.LongDatePattern;
                         break;
                     case DateTimePickerFormatExtended.ShortDate:
-                        _dateFormat += dfi.ShortDatePattern;
+                        format += dfi.ShortDatePattern;
                         break;
                     case DateTimePickerFormatExtended.LongTime:
-                        _dateFormat += dfi.LongTimePattern;
+                        format += dfi.LongTimePattern;
                         break;
                     case DateTimePickerFormatExtended.ShortTime:
-                        _dateFormat += dfi.ShortTimePattern;
+                        format += dfi.ShortTimePattern;
                         break;
                     case DateTimePickerFormatExtended.LongFullDateTime:
-                        _dateFormat += dfi.FullDateTimePattern;
+                        format += dfi.FullDateTimePattern;
                         break;
                     case DateTimePickerFormatExtended.MonthDay:
-                        _dateFormat += dfi.MonthDayPattern;
+                        format += dfi.MonthDayPattern;
                         break;
                     case DateTimePickerFormatExtended.RFC1123:
-                        _dateFormat += dfi.RFC1123Pattern;
+                        format += dfi.RFC1123Pattern;
                         break;
                     case DateTimePickerFormatExtended.SortableDateTime:
-                        _dateFormat += dfi.SortableDateTimePattern;
+                        format += dfi.SortableDateTimePattern;
                         break;
                     case DateTimePickerFormatExtended.UniversalDateTime:
-                        _dateFormat += dfi.UniversalSortableDateTimePattern;
+                        format += dfi.UniversalSortableDateTimePattern;
                         break;
                     case DateTimePickerFormatExtended.YearMonth:
-                        _dateFormat += dfi.YearMonthPattern;
+                        format += dfi.YearMonthPattern;
                         break;
                     case DateTimePickerFormatExtended.Custom:
                         // A null custom format adds nothing here too.
-                        _dateFormat += this._customFormatTime;
+                        format += this._customFormatTime;
                         break;
                 }
 
@@ -459,10 +458,10 @@ namespace Seltezo.Controls.DateTimePicker
             // With both parts hidden the result is empty, instead of the separator alone.
             if (_hideDateField && _hideTimeField)
             {
-                _dateFormat = string.Empty;
+                format = string.Empty;
             }
 
-            return _dateFormat;
+            return format;
         }
     }
 }
